@@ -25,7 +25,7 @@ namespace IXVEVO.CSI.Shell.ViewModels
 
         public void ExitApplication()
         {
-            TryClose();
+            TryCloseAsync();
         }
     }
 }

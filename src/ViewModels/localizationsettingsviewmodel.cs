@@ -97,7 +97,7 @@ namespace IXVEVO.CSI.Shell.ViewModels
 
         public void ExitApplication()
         {
-            TryClose();
+            TryCloseAsync();
         }
 
         /// <summary>
@@ -227,7 +227,7 @@ namespace IXVEVO.CSI.Shell.ViewModels
                     ExtensionScreen = m_selectedScreen
                 }
             };
-            m_eventAggregator.Publish(message);
+            m_eventAggregator.PublishOnUIThreadAsync(message);
         }
 
         /// <summary>
@@ -245,7 +245,7 @@ namespace IXVEVO.CSI.Shell.ViewModels
                     ExtensionName = m_selectedExtension
                 }
             };
-            m_eventAggregator.Publish(message);
+            m_eventAggregator.PublishOnUIThreadAsync(message);
         }
     }
 }

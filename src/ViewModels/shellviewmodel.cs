@@ -2,6 +2,8 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel.Composition;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows;
 using Caliburn.Micro;
 using Caliburn.Micro.Recipes.Filters.Framework;
@@ -98,7 +100,7 @@ namespace IXVEVO.CSI.Shell.ViewModels
             set
             {
                 m_currentView = value;
-                ActivateItem(value);
+                ActivateItemAsync(value);
                 NotifyOfPropertyChange(() => CurrentView);
             }
         }
@@ -245,7 +247,7 @@ namespace IXVEVO.CSI.Shell.ViewModels
             Log.Info("Exit Application");
             if (CurrentView != null)
             {
-                CurrentView.TryClose();
+                CurrentView.TryCloseAsync();
             }
             m_systemEvent.CloseEvent();
             
@@ -277,7 +279,7 @@ namespace IXVEVO.CSI.Shell.ViewModels
             IsBusy = true;
         }
 
-        public void Handle(ExtensionStateMessage message)
+        public Task HandleAsync(ExtensionStateMessage message, CancellationToken cancellationToken)
         {
             Log.Info($"{DisplayName} ---> Extension CurrentState: {message.CurrentState}");
 
@@ -312,9 +314,10 @@ namespace IXVEVO.CSI.Shell.ViewModels
                 default:
                     break;
             }
+            return Task.CompletedTask;
         }
 
-        public void Handle(ActivityMessage message)
+        public Task HandleAsync(ActivityMessage message, CancellationToken cancellationToken)
         {
             // Busy wraps the whole dispatch, so the overlay shows while the work runs and always
             // clears at the end.
@@ -338,6 +341,7 @@ namespace IXVEVO.CSI.Shell.ViewModels
                     break;
             }
             IsBusy = false;
+            return Task.CompletedTask;
         }
 
         public bool LocalizationTestMode { get; set; }
@@ -364,11 +368,11 @@ namespace IXVEVO.CSI.Shell.ViewModels
 
         }
 
-        protected override void OnInitialize()
+        protected override Task OnInitializedAsync(CancellationToken cancellationToken)
         {
             // Subscribe before registering resources so locale change messages arriving during
             // start are handled.
-            m_eventAggregator.Subscribe(this);
+            m_eventAggregator.SubscribeOnPublishedThread(this);
             ResourceManagerService.RegisterManager("UIStrings", UIStrings.ResourceManager, true);
             // Attach the handler before Refresh so the first refresh already sets the text
             // direction for right-to-left locales.
@@ -380,7 +384,7 @@ namespace IXVEVO.CSI.Shell.ViewModels
             ResourceManagerService.Refresh();
             m_utility.GetCommandLineArgs();
             PrintSystemData();
-
+            return Task.CompletedTask;
         }
 
         protected override void OnViewLoaded(object view)
@@ -471,7 +475,7 @@ namespace IXVEVO.CSI.Shell.ViewModels
             foreach (IExtension item in Items)
             {
                 Log.Info($"{DisplayName} ---> View Activated: {item}");
-                item.Activate();
+                item.ActivateAsync(CancellationToken.None);
             }
 
             
