@@ -1,6 +1,5 @@
 // Stand-in for the window manager of Caliburn.Micro's WPF part, which no package serves here.
 
-using System;
 using System.Threading;
 using System.Windows;
 using System.Windows.Data;
@@ -42,7 +41,7 @@ namespace Caliburn.Micro
                 if (await guard.CanCloseAsync(CancellationToken.None))
                 {
                     closeAllowed = true;
-                    window.Dispatcher.BeginInvoke(new Action(window.Close));
+                    await window.Dispatcher.InvokeAsync(window.Close);
                 }
             };
             window.Closed += (s, e) => (rootModel as IDeactivate)?.DeactivateAsync(true, CancellationToken.None);

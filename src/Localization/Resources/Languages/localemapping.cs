@@ -7,7 +7,6 @@ namespace IXVEVO.CSI.Localization.Resources.Languages
     /// <summary>
     /// The locales the user can choose, default first, read from localemapping.xml beside the exe.
     /// </summary>
-    [XmlRoot("LocaleMapping")]
     public class LocaleMapping
     {
         [XmlElement("Locale")]
