@@ -22,7 +22,8 @@ namespace IXVEVO.CSI.Shell.Utility
         private static readonly Logger Log = LogManager.GetLogger("CSIShell.WebLauncher");
 
         /// <summary>
-        /// True only when an HTTP request to the uri gets a successful answer within five seconds.
+        /// True only when an HTTP request to the uri gets a successful answer within five seconds;
+        /// an answer with an error status throws a WebException, as does no answer.
         /// </summary>
         public bool CanConnectToSite(string uri)
         {
@@ -30,9 +31,9 @@ namespace IXVEVO.CSI.Shell.Utility
             request.Timeout = 5000;
             try
             {
-                using (var response = (HttpWebResponse) request.GetResponse())
+                using (request.GetResponse())
                 {
-                    return (int) response.StatusCode < 300;
+                    return true;
                 }
             }
             catch (WebException e)
