@@ -23,10 +23,9 @@ namespace Caliburn.Micro
             var window = view as Window;
             if (window == null)
             {
-                window = new Window { Content = view, SizeToContent = SizeToContent.WidthAndHeight };
+                window = new Window { Content = view, DataContext = rootModel, SizeToContent = SizeToContent.WidthAndHeight };
                 window.SetBinding(Window.TitleProperty, new Binding("DisplayName"));
             }
-            window.DataContext = rootModel;
             (rootModel as IViewAware)?.AttachView(view, context);
 
             var closeAllowed = false;
