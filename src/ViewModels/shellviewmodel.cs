@@ -322,25 +322,31 @@ namespace IXVEVO.CSI.Shell.ViewModels
             // Busy wraps the whole dispatch, so the overlay shows while the work runs and always
             // clears at the end.
             IsBusy = true;
-            switch (message.CurrentActivity)
+            try
             {
-                case Activity.OpenWebsite:
-                    GoToWebSite(message.CurrentActivityData.Websiteurl);
-                    break;
-                case Activity.ChangeTitle:
-                    ChangeTitle(message.CurrentActivityData.WindowTitle);
-                    break;
-                case Activity.SwitchToExtension:
-                    ChangeExtension(message.CurrentActivityData.ExtensionName);
-                    break;
-                case Activity.SwitchToScreen:
-                    ChangeScreen(message.CurrentActivityData.ExtensionScreen);
-                    break;
-                default:
-                    Log.Info($"An unhandled message was received: {message.CurrentActivity}");
-                    break;
+                switch (message.CurrentActivity)
+                {
+                    case Activity.OpenWebsite:
+                        GoToWebSite(message.CurrentActivityData.Websiteurl);
+                        break;
+                    case Activity.ChangeTitle:
+                        ChangeTitle(message.CurrentActivityData.WindowTitle);
+                        break;
+                    case Activity.SwitchToExtension:
+                        ChangeExtension(message.CurrentActivityData.ExtensionName);
+                        break;
+                    case Activity.SwitchToScreen:
+                        ChangeScreen(message.CurrentActivityData.ExtensionScreen);
+                        break;
+                    default:
+                        Log.Info($"An unhandled message was received: {message.CurrentActivity}");
+                        break;
+                }
             }
-            IsBusy = false;
+            finally
+            {
+                IsBusy = false;
+            }
             return Task.CompletedTask;
         }
 
@@ -513,10 +519,10 @@ namespace IXVEVO.CSI.Shell.ViewModels
 
         private void ChangeScreen(IExtensionScreen screen)
         {
-            if (screen == null) return;
+            if (screen == null || CurrentView == null) return;
             // A screen whose display name contains "overlay" in any case goes on top as an overlay
-            // and disables the view beneath. Any other screen replaces the current view. Requires
-            // CurrentView to be non-null.
+            // and disables the view beneath. Any other screen replaces the current view. Without
+            // a current view the screen is ignored.
             if (screen.DisplayName.ToLowerInvariant().Contains("overlay"))
             {
                 CurrentView.IsCurrentViewEnabled = false;
