@@ -72,7 +72,7 @@ namespace IXVEVO.CSI.Shell.ViewModels
         /// <summary>
         /// Builds a new list on every read, so changes made by a caller are not kept.
         /// </summary>
-        public List<string> list => new List<string>
+        public List<string> InstallSteps => new List<string>
         {
             "Prepare to install",
             "Download & Install",
