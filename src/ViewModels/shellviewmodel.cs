@@ -30,7 +30,7 @@ namespace IXVEVO.CSI.Shell.ViewModels
 
         /// <summary>
         /// Fields marked Import are filled by MEF after construction, so they are still null inside
-        /// the constructor and usable from OnInitialize on.
+        /// the constructor and usable from OnInitializedAsync on.
         /// </summary>
         [Import] IEventAggregator m_eventAggregator = null;
 
@@ -395,7 +395,7 @@ namespace IXVEVO.CSI.Shell.ViewModels
 
         protected override void OnViewLoaded(object view)
         {
-            Log.Trace($"Shell View is loaded");
+            Log.Trace("Shell View is loaded");
 
             m_systemEvent = new CreateSystemEvent();
 
@@ -427,18 +427,17 @@ namespace IXVEVO.CSI.Shell.ViewModels
 
         private void PrintSystemData()
         {
-            var ci = System.Threading.Thread.CurrentThread.CurrentCulture;
-            var current = System.Reflection.Assembly.GetExecutingAssembly();
-            var curName = current.GetName();
+            var ci = Thread.CurrentThread.CurrentCulture;
+            var curName = System.Reflection.Assembly.GetExecutingAssembly().GetName();
             var wi = System.Security.Principal.WindowsIdentity.GetCurrent();
             var cp = new System.Security.Principal.WindowsPrincipal(wi);
-            DateTime now = System.DateTime.Now;
+            DateTime now = DateTime.Now;
 
             LogSystemInfo("Date and Time", now.ToShortDateString() + " " + now.ToShortTimeString());
             LogSystemInfo("Assembly Version", curName.Version.ToString());
             LogSystemInfo("Assembly Compiled to", curName.ProcessorArchitecture.ToString());
             // A 4-byte pointer means a 32-bit process, for example on 64-bit Windows under WOW64.
-            LogSystemInfo("Assembly Pointer Size", System.IntPtr.Size == 4 ? "32bit" : "64bit");
+            LogSystemInfo("Assembly Pointer Size", IntPtr.Size == 4 ? "32bit" : "64bit");
 
             LogSystemInfo("CLR Version", Environment.Version.ToString());
 
@@ -502,7 +501,7 @@ namespace IXVEVO.CSI.Shell.ViewModels
             ShowDialogView = true;
         }
 
-        private void HandleComplete(ExtensionStateMessage vsm)
+        private void HandleComplete(ExtensionStateMessage message)
         {
             m_handleComplete = true;
         }
@@ -512,7 +511,7 @@ namespace IXVEVO.CSI.Shell.ViewModels
             ProductTitle = newTitle;
         }
 
-        private void ChangeExtension(IExtension @extension)
+        private void ChangeExtension(IExtension extension)
         {
             CurrentView = extension;
         }
