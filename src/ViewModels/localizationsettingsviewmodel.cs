@@ -22,8 +22,8 @@ namespace IXVEVO.CSI.Shell.ViewModels
         public LocaleMapping m_localeMapping;
         LocaleMapping.MappingItem m_selectedLocale;
 
-        private ObservableCollection<Contracts.IExtension> m_extensions =
-            new ObservableCollection<Contracts.IExtension>();
+        private ObservableCollection<IExtension> m_extensions =
+            new ObservableCollection<IExtension>();
 
         IExtensionScreen m_selectedScreen;
 
@@ -128,8 +128,7 @@ namespace IXVEVO.CSI.Shell.ViewModels
             get
             {
                 var first = m_localeMapping.Items.Take(1);
-                var rest = m_localeMapping.Items.Skip(1);
-                rest = rest.OrderBy(m => m.Name);
+                var rest = m_localeMapping.Items.Skip(1).OrderBy(m => m.Name);
                 return first.Union(rest).ToArray();
             }
         }
